@@ -1,0 +1,73 @@
+using TalvaNia.Helpers;
+using TalvaNia.Models;
+using TalvaNia.View;
+using System;
+using Xamarin.Forms;
+using XFComponents.Ext;
+
+namespace TalvaNia
+{
+	public partial class App : Xamarin.Forms.Application
+	{
+		private readonly PopupManager _popupManager;
+		public App ()
+		{
+			InitializeComponent();
+
+			/* BANCOS DE DADOS*/
+			StartDatabases();
+
+			/*TELA INICIAL*/
+			SelecionarUsuario selecionarUsuario = new SelecionarUsuario();
+			MainPage = selecionarUsuario;
+
+			// POPUP DE CARREGAMENTO
+			_popupManager = DependencyService.Get<PopupManager>();
+		}
+
+        void StartDatabases()
+        {
+            var database1 = DatabaseHelper.GetConnection();
+            database1.CreateTable<UsuarioLoginModel>();
+        }
+
+        protected override void OnStart ()
+		{
+            if (SettingsKeys.UuidApp == "")
+                SettingsKeys.UuidApp = Guid.NewGuid().ToString();
+
+        }
+
+        protected override void OnSleep()
+		{
+		}
+
+		protected override async void OnResume()
+		{
+            if (MainPage.GetType() == typeof(MasterPageView))
+            {
+                await MainPage.Navigation.PushModalAsync(new LoadAuthUser("Carregando..."));
+                CheckLogin();
+
+                await MainPage.Navigation.PopModalAsync();
+            }
+
+		}
+
+        private async void CheckLogin()
+        {
+            await _popupManager.LoadingPopup("Validando login...");
+            var retorno = await HttpClientHelper.ValidarSessionCheckLogin();
+            if (retorno.Equals(0))
+            {
+                SelecionarUsuario selecionarUsuario = new SelecionarUsuario();
+                MainPage = selecionarUsuario;
+            }
+
+            _popupManager.ClosePopup();
+
+            
+        }
+
+    }
+}
