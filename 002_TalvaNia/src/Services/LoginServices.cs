@@ -41,7 +41,7 @@ namespace TalvaNia.Services
         {
             var pushParams = (Dictionary<string, string>)PushNotificationHelper.Parametros;
             ((TalvaNia.View.WebView)((NavigationPage)((MasterPageView)(Application.Current.MainPage)).Detail).CurrentPage).FindByName<WebViewEx>("WebViewUi").Source = 
-                "https://www.portal.example/app/?app=1#/notificacoes";
+                GlobalSettings.PortalUrl + "?app=1#/notificacoes";
             PushNotificationHelper.Parametros = null;
         }
 

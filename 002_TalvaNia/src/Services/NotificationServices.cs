@@ -3,10 +3,11 @@ using Plugin.DeviceInfo;
 using System.Threading.Tasks;
 using TalvaNia.Models;
 using TalvaNia.Helpers;
-using TalvaNia.Enums;
 using TalvaNia.View;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 
+[assembly: Dependency(typeof(TalvaNia.Services.NotificationServices))]
 namespace TalvaNia.Services
 {
     public class NotificationServices
@@ -27,7 +28,7 @@ namespace TalvaNia.Services
             string iconeNotification = "ic_notifications_none_white_24dp";
             if (this.QtdNotificacoes != 0)
             {
-                if (this.QtdNotificacoes > 0 && this.QtdNotificacoes < 9)
+                if (this.QtdNotificacoes > 0 && this.QtdNotificacoes <= 9)
                 {
                     iconeNotification += $"_{this.QtdNotificacoes}";
                 }

@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
-using TalvaNia.Global;
-using TalvaNia.Model;
 
 namespace TalvaNia.View
 {

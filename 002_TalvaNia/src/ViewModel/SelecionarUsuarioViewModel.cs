@@ -1,5 +1,4 @@
 using TalvaNia.Abstracts;
-using TalvaNia.Enums;
 using TalvaNia.Helpers;
 using TalvaNia.Models;
 using TalvaNia.Popup;
@@ -48,7 +47,7 @@ namespace TalvaNia.ViewModel
                 {"versao",CrossDeviceInfo.Current.AppBuild},
                 {"os",CrossDeviceInfo.Current.Platform == Plugin.DeviceInfo.Abstractions.Platform.Android ? "Android" : "IOS"}
             };
-            var result = await HttpClientHelper.GetSimpleData<WsMessage>(new Uri("https://www.portal.example/app/controleVersao.wso/ValidarVersao/JSON"), body);
+            var result = await HttpClientHelper.GetSimpleData<WsMessage>(new Uri(GlobalSettings.PortalUrl + "controleVersao.wso/ValidarVersao/JSON"), body);
 
             if (!string.IsNullOrEmpty(result.Mensagem))
             { 

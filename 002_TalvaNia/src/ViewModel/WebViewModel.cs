@@ -47,7 +47,7 @@ namespace TalvaNia.ViewModel
         {
             CmdOpenNotifications = new Command(OpenNotifications);
             _notificationServices = DependencyService.Get<NotificationServices>();
-            Url = @"https://www.portal.example/app/carregando.asp?app=1&token="+ 
+            Url = GlobalSettings.PortalUrl + "carregando.asp?app=1&token="+ 
                                 HttpClientHelper.GetCookies().Find(m => m.Name == "webSession").Value + 
                                 "&matuser="+HttpClientHelper.GetCookies().Find(m => m.Name == "matuser").Value;
             Title = "Zaltetix";

@@ -5,7 +5,7 @@ namespace TalvaNia.Adapter
     /// <summary>
     /// Plain data holder for a notification's display fields.
     /// </summary>
-    public class NotificationMessageAdapter
+    public class RemoteMessageAdapter
     {
         public string Body { get; set; }
         public string Color { get; set; }
