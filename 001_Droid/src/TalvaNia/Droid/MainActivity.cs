@@ -40,7 +40,7 @@ namespace TalvaNia.Droid
 
             // Popup must be initialised before Forms loads the application so popup pages can
             // render.
-            Popup.Init(this, bundle);
+            Rg.Plugins.Popup.Popup.Init(this, bundle);
             Xamarin.Forms.Forms.Init(this, bundle);
 
             LoadApplication(new App());

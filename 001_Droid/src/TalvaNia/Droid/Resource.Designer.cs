@@ -703,11 +703,39 @@ namespace TalvaNia.Droid {
 			
 			public const int tooltip_frame_light = 2131165535;
 			
+			public const int icon2 = 2131165536;
+			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
 			
 			private Drawable() {
+			}
+		}
+		
+		public class Layout {
+			
+			public const int tab_layout = 2131427328;
+			
+			public const int toolbar = 2131427329;
+			
+			static Layout() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Layout() {
+			}
+		}
+		
+		public class Attribute {
+			
+			public const int colorStatusBars = 2130903040;
+			
+			static Attribute() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Attribute() {
 			}
 		}
 	}
