@@ -2,6 +2,7 @@ using TalvaNia.Models;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -22,9 +23,10 @@ namespace TalvaNia.Popup
             btnFechar.IsVisible = wsMessage.Continua;
         }
 
-        private void btnAtualizar_Clicked(object sender, EventArgs e)
+        private async void btnAtualizar_Clicked(object sender, EventArgs e)
         {
-           
+            // A página do aplicativo na loja, onde o usuário atualiza.
+            await Browser.OpenAsync("https://play.google.com/store/apps/details?id=" + AppInfo.PackageName);
         }
 
         private void btnFechar_Clicked(object sender, EventArgs e)
