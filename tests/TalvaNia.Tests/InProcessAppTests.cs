@@ -26,9 +26,13 @@ namespace TalvaNia.Tests
         public InProcessApp()
         {
             var url = $"http://127.0.0.1:{PhoneRun.FreePort()}/";
-            _portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(PhoneRun.Root, "stubs", "Portal", "bin", "Debug", "net10.0", "Portal.dll")}\" --urls {url}") { RedirectStandardOutput = true });
+            _portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(PhoneRun.Root, "stubs", "Portal", "bin", "Debug", "net10.0", "Portal.dll")}\" --urls {url} --Logging:LogLevel:Default=Warning"));
             while (!new HttpClient().GetAsync(url).ContinueWith(t => t.IsCompletedSuccessfully).Result)
+            {
+                if (_portal.HasExited)
+                    throw new InvalidOperationException("The portal stand-in did not start.");
                 Thread.Sleep(100);
+            }
             Environment.SetEnvironmentVariable("TALVANIA_WEBSERVER_URL", url + "zaltetix/");
             Environment.SetEnvironmentVariable("TALVANIA_PORTAL_URL", url + "app/");
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", _folder);
@@ -77,19 +81,19 @@ namespace TalvaNia.Tests
         }
 
         [Fact]
-        public void SairForgetsTheUserAndAutoLoginSignsInTheSavedOne()
+        public async Task SairForgetsTheUserAndAutoLoginSignsInTheSavedOne()
         {
             SettingsKeys.Usuario = "ana@escola.example";
             SettingsKeys.Senha = "ana123";
             _app.OnMainThread(() => { new LoginServices().AutoLogin(); return 0; });
             _app.Until(() => Application.Current.MainPage is MasterPageView);
-            Assert.Equal(1, HttpClientHelper.ValidarSession().Result);
+            Assert.Equal(1, await HttpClientHelper.ValidarSession());
 
             _app.OnMainThread(() => { new LoginServices().Sair(); return 0; });
             _app.Until(() => Application.Current.MainPage is Login);
             Assert.Equal("", SettingsKeys.Usuario);
             Assert.Equal("", SettingsKeys.Senha);
-            Assert.Equal(0, HttpClientHelper.ValidarSession().Result);
+            Assert.Equal(0, await HttpClientHelper.ValidarSession());
 
             // Nothing saved: AutoLogin goes to a new Login page.
             var login = _app.OnMainThread(() => Application.Current.MainPage);
