@@ -243,7 +243,12 @@ namespace Android.App
         /// <summary>
         /// The user leaves the app (home) or comes back to it.
         /// </summary>
-        public static void MoveToBackground() => Foreground?.Stop();
+        public static void MoveToBackground()
+        {
+            if (Foreground != null && !Foreground.Stopped)
+                Foreground.Stop();
+        }
+
         public static void MoveToForeground()
         {
             if (Foreground != null && Foreground.Stopped)

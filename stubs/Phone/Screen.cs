@@ -303,6 +303,8 @@ namespace Phone
                 Answer(_alerts[0], false);
             else if (PopupNavigation.PopupStack.Count > 0)
                 PopupNavigation.PopupStack.Last().SendBackButtonPressed();
+            else if (_modals.Count == 0 && _app.MainPage is MasterDetailPage master && master.IsPresented)
+                master.IsPresented = false; // the open drawer takes the back button
             else
                 (_modals.LastOrDefault() ?? _app.MainPage).SendBackButtonPressed();
         }

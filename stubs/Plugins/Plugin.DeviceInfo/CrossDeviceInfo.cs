@@ -9,8 +9,7 @@ namespace Plugin.DeviceInfo.Abstractions
 {
     public enum Platform
     {
-        Android,
-        iOS
+        Android
     }
 }
 
