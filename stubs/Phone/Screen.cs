@@ -72,7 +72,7 @@ namespace Phone
             else
             {
                 var top = (Page)PopupNavigation.PopupStack.LastOrDefault() ?? _modals.LastOrDefault() ?? _app.MainPage;
-                Appear(top);
+                Appear();
                 RenderPage(sb, top);
             }
             foreach (var shown in NotificationManager.Shown)
@@ -95,10 +95,10 @@ namespace Phone
         }
 
         /// <summary>
-        /// Enables every page that can be shown and sends Appearing to the top one when it comes up,
-        /// Disappearing to the one it covers.
+        /// Enables every page that can be shown and sends Appearing to the pages on top when they come
+        /// up, Disappearing to those they cover.
         /// </summary>
-        void Appear(Page top)
+        void Appear()
         {
             var pages = new List<Page> { _app.MainPage };
             pages.AddRange(_modals);
@@ -111,10 +111,7 @@ namespace Phone
                 if (pages[i] is NavigationPage navigation)
                     pages.AddRange(navigation.Navigation.NavigationStack);
             }
-            var visible = new HashSet<Page> { top };
-            if (!(top is Rg.Plugins.Popup.Pages.PopupPage))
-                visible.UnionWith(PopupNavigation.PopupStack);
-            visible.Add(_modals.LastOrDefault() ?? _app.MainPage);
+            var visible = new HashSet<Page>(PopupNavigation.PopupStack) { _modals.LastOrDefault() ?? _app.MainPage };
             foreach (var page in _appeared.Except(visible).ToList())
             {
                 _appeared.Remove(page);
