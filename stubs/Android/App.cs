@@ -36,6 +36,11 @@ namespace Android.Content
         public Type Component { get; }
         public ActivityFlags Flags { get; private set; }
 
+        /// <summary>
+        /// The extras put in the intent, or null when none were.
+        /// </summary>
+        public Bundle Extras { get; private set; }
+
         public Intent(Context packageContext, Type type)
         {
             Component = type;
@@ -44,6 +49,14 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags)
         {
             Flags |= flags;
+            return this;
+        }
+
+        public Intent PutExtra(string name, string value)
+        {
+            if (Extras == null)
+                Extras = new Bundle();
+            Extras.PutString(name, value);
             return this;
         }
     }
@@ -105,6 +118,7 @@ namespace Android.App
 
     public class Activity : Context
     {
+        public Intent Intent { get; internal set; }
         public Window Window { get; } = new Window();
         public Android.Content.Res.Resources.Theme Theme { get; } = new Android.Content.Res.Resources.Theme();
         public bool Stopped { get; internal set; }
@@ -225,7 +239,16 @@ namespace Android.App
         public static void StartActivity(Intent intent)
         {
             var running = _activities.FirstOrDefault(a => a.GetType() == intent.Component);
-            if (running != null)
+            if (running != null && intent.Flags.HasFlag(ActivityFlags.ClearTop))
+            {
+                // In the default launch mode ClearTop finishes the running activity and those above
+                // it; the activity is created again with the new intent.
+                var at = _activities.IndexOf(running);
+                foreach (var above in _activities.Skip(at).Where(a => !a.Stopped))
+                    above.Stop();
+                _activities.RemoveRange(at, _activities.Count - at);
+            }
+            else if (running != null)
             {
                 // The running activity comes forward instead of being created again.
                 _activities.Remove(running);
@@ -235,6 +258,7 @@ namespace Android.App
                 return;
             }
             var activity = (Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
             _activities.Add(activity);
             activity.Create();
             activity.Start();

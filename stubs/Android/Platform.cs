@@ -2,12 +2,20 @@
 // build version, window, theme values, colours, sounds, uris, runtime attributes and widgets.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace Android.OS
 {
     public class Bundle
     {
+        readonly Dictionary<string, string> _strings = new Dictionary<string, string>();
+
+        public ICollection<string> KeySet() => _strings.Keys;
+
+        public string GetString(string key) => _strings.TryGetValue(key, out var value) ? value : null;
+
+        internal void PutString(string key, string value) => _strings[key] = value;
     }
 
     public enum BuildVersionCodes

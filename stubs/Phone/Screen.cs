@@ -28,6 +28,8 @@ namespace Phone
 
         public void Show(Application app)
         {
+            // An activity created again loads a new application: its screen starts with no modal pages.
+            _modals.Clear();
             _app = app;
             app.NavigationProxy.Inner = this;
             // A new main page starts a new screen: the modal pages go.
@@ -36,6 +38,7 @@ namespace Phone
                 if (e.PropertyName == nameof(Application.MainPage))
                     _modals.Clear();
             };
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => _alerts.Add(alert));
         }
 

@@ -215,15 +215,27 @@ namespace TalvaNia.Tests
         {
             using (var phone = new PhoneRun())
             {
-                phone.WaitFor("Entrar com outro usuário");
+                phone.SignIn("ana@escola.example", "ana123");
+                phone.WaitFor("== Zaltetix ==");
                 phone.Send("push Aviso | Prova amanhã");
                 phone.WaitFor("notification: Aviso | Prova amanhã (icon icon2)");
                 phone.Send("pushdata Nota | Nota lançada");
                 Assert.DoesNotContain("Aviso", phone.WaitFor("notification: Nota | Nota lançada (icon icon2)"));
                 phone.Send("home");
                 phone.WaitFor("(home screen)");
+
+                // A tapped message with data: the app opens again, and the sign-in opens the notifications.
                 phone.Tap("notification: Nota");
-                Assert.DoesNotContain("notification", phone.WaitFor("Entrar com outro usuário"));
+                phone.Tap("row:");
+                Assert.DoesNotContain("notification:", phone.WaitFor("web: " + phone.PortalUrl + "app/?app=1#/notificacoes"));
+
+                // Without data the sign-in shows the start page.
+                phone.Send("push Aviso | Prova amanhã");
+                phone.Send("home");
+                phone.WaitFor("(home screen)");
+                phone.Tap("notification: Aviso");
+                phone.Tap("row:");
+                phone.WaitFor("web: " + phone.PortalUrl + "app/carregando.asp");
             }
         }
 

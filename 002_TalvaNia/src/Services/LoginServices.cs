@@ -40,7 +40,7 @@ namespace TalvaNia.Services
         private void LoadNotification()
         {
             var pushParams = (Dictionary<string, string>)PushNotificationHelper.Parametros;
-            ((TalvaNia.View.WebView)((NavigationPage)((MasterPageView)(Application.Current.MainPage)).Detail).CurrentPage).FindByName<WebViewEx>("WebViewUi").Source = 
+            ((TalvaNia.View.WebView)((NavigationPage)((MasterPageView)(Application.Current.MainPage)).Detail).CurrentPage).FindByName<Xamarin.Forms.WebView>("WebViewUi").Source = 
                 GlobalSettings.PortalUrl + "?app=1#/notificacoes";
             PushNotificationHelper.Parametros = null;
         }
@@ -116,6 +116,10 @@ namespace TalvaNia.Services
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             Application.Current.MainPage = page;
+                            if (PushNotificationHelper.Parametros != null)
+                            {
+                                LoadNotification();
+                            }
                         });
                     }
                 }

@@ -55,6 +55,11 @@ namespace TalvaNia.Droid
             // ClearTop reuses an existing MainActivity on the back stack instead of stacking
             // another copy.
             intent.AddFlags(ActivityFlags.ClearTop);
+            // The message's data goes with the tap, for MainActivity to hand on.
+            foreach (var dado in message.Data)
+            {
+                intent.PutExtra(dado.Key, dado.Value);
+            }
             // OneShot lets the tap intent fire only once.
             var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using Android.App;
 using Android.Content.PM;
@@ -9,6 +10,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Rg.Plugins.Popup;
+using TalvaNia.Helpers;
 
 namespace TalvaNia.Droid
 {
@@ -42,6 +44,12 @@ namespace TalvaNia.Droid
             // render.
             Rg.Plugins.Popup.Popup.Init(this, bundle);
             Xamarin.Forms.Forms.Init(this, bundle);
+
+            // Opened from a tapped notification: its data is kept for the next sign-in.
+            if (Intent.Extras != null)
+            {
+                PushNotificationHelper.OnNotificationClick(Intent.Extras.KeySet().ToDictionary(chave => chave, chave => Intent.Extras.GetString(chave)));
+            }
 
             LoadApplication(new App());
 
