@@ -1,14 +1,19 @@
 // Stand-in for the school portal's web services (the real server can't be had here): the JSON web
 // services the app calls, on 127.0.0.1, worked out on its data file (accounts and their profiles,
-// menus, unread counts, versions), read again at each request. Sessions and the phones that
-// signed in are kept while it runs.
+// menus, unread counts, versions), read again at each request. Sessions are kept while it runs;
+// the phones that signed in are kept in a file beside the data file.
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 var builder = WebApplication.CreateBuilder(args);
 var dataFile = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "portal-data.json");
 var app = builder.Build();
 var sessions = new Dictionary<string, int>();
-var phones = new Dictionary<string, List<JsonObject>>();
+var phonesFile = Path.ChangeExtension(dataFile, ".phones.json");
+var phones = File.Exists(phonesFile)
+    ? JsonSerializer.Deserialize<Dictionary<string, List<JsonObject>>>(File.ReadAllText(phonesFile))
+    : new Dictionary<string, List<JsonObject>>();
+void SavePhones() => File.WriteAllText(phonesFile, JsonSerializer.Serialize(phones));
 const string CallSuffix = ".wso/CallWebService/JSON/";
 
 JsonObject Data() => JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
@@ -72,6 +77,7 @@ JsonObject Error(string text) => new JsonObject
                 registered.RemoveAll(r => (string)r["Codigo"] == (string)p["Codigo"] && (string)r["tipoUser"] == (string)p["tipoUser"]);
                 registered.Add(new JsonObject { ["Codigo"] = (string)p["Codigo"], ["tipoUser"] = (string)p["tipoUser"], ["token"] = (string)parameters["token"], ["Inativo"] = 0 });
             }
+            SavePhones();
             return (signedIn, null);
         case "login/retornaPerfisMulti":
             var owner = Accounts(data).FirstOrDefault(c => (string)c["cpf"] != "" && (string)c["cpf"] == (string)parameters);
@@ -92,6 +98,7 @@ JsonObject Error(string text) => new JsonObject
         case "login/InativarPushUser":
             foreach (var r in phones.Values.SelectMany(r => r).Where(r => (string)r["Codigo"] == (string)parameters["Codigo"] && (string)r["tipoUser"] == (string)parameters["tipoUser"]))
                 r["Inativo"] = 1;
+            SavePhones();
             return (1, null);
         case "login/AutenticarSession":
         case "login/AutenticarSessionCheckLogin":

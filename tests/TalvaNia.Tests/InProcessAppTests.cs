@@ -26,7 +26,10 @@ namespace TalvaNia.Tests
         public InProcessApp()
         {
             var url = $"http://127.0.0.1:{PhoneRun.FreePort()}/";
-            _portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(PhoneRun.Root, "stubs", "Portal", "bin", "Debug", "net10.0", "Portal.dll")}\" --urls {url} --Logging:LogLevel:Default=Warning"));
+            // The portal works on a copy of its data file here, so what it keeps beside it goes with the folder.
+            var portalData = Path.Combine(_folder, "portal-data.json");
+            File.Copy(Path.Combine(PhoneRun.Root, "stubs", "Portal", "portal-data.json"), portalData);
+            _portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(PhoneRun.Root, "stubs", "Portal", "bin", "Debug", "net10.0", "Portal.dll")}\" --urls {url} --data \"{portalData}\" --Logging:LogLevel:Default=Warning"));
             while (!new HttpClient().GetAsync(url).ContinueWith(t => t.IsCompletedSuccessfully).Result)
             {
                 if (_portal.HasExited)

@@ -23,14 +23,39 @@ namespace TalvaNia.Tests
         [Fact]
         public void OpeningShowsTheAccountListAndKeepsTheIds()
         {
-            using (var phone = new PhoneRun())
+            var folder = Directory.CreateTempSubdirectory("talvania-phone").FullName;
+            try
             {
-                var screen = phone.WaitFor("[1] (Entrar com outro usuário)");
-                Assert.DoesNotContain("row:", screen);
-                Assert.Empty(Saved(phone));
-                Assert.NotEqual("", phone.Setting("UuidApp"));
-                // The token Firebase issued at the first start, as IPushNotification gives it.
-                Assert.Equal(File.ReadAllText(Path.Combine(phone.DataFolder, "firebase-token")), phone.Setting("NotificationId"));
+                using (var phone = new PhoneRun(folder: folder))
+                {
+                    var screen = phone.WaitFor("[1] (Entrar com outro usuário)");
+                    Assert.DoesNotContain("row:", screen);
+                    Assert.Empty(Saved(phone));
+                    Assert.NotEqual("", phone.Setting("UuidApp"));
+                    // The token Firebase issued at the first start, as IPushNotification gives it.
+                    Assert.Equal(File.ReadAllText(Path.Combine(phone.DataFolder, "firebase-token")), phone.Setting("NotificationId"));
+                    phone.SignIn("carla@escola.example", "carla123");
+                    phone.WaitFor("1º ano B");
+
+                    // The portal now counts 8 unread for the student and has the teacher profile off.
+                    phone.EditPortalData(d =>
+                    {
+                        d["contas"][2]["perfis"][0]["notificacoes"] = 8;
+                        d["contas"][2]["perfis"][1]["Inativo"] = 1;
+                    });
+                }
+
+                // Opened again, with a new portal on the same data file: the list syncs with it.
+                using (var phone = new PhoneRun(folder: folder))
+                {
+                    var list = phone.WaitFor("row:");
+                    Assert.Equal(1, Count(list, "Carla Dias"));
+                    Assert.Contains("    8\n", list);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 
@@ -60,7 +85,7 @@ namespace TalvaNia.Tests
         }
 
         [Fact]
-        public void AccountWithProfilesSavesEachAndSyncsThem()
+        public void AccountWithProfilesSavesEach()
         {
             using (var phone = new PhoneRun())
             {
@@ -71,19 +96,6 @@ namespace TalvaNia.Tests
                 // A saved account signs in with a tap on its row.
                 phone.Tap("row:");
                 Assert.Contains("matuser=5101", phone.WaitFor("== Zaltetix =="));
-
-                // The portal now counts 8 unread for the student and has the teacher profile off.
-                phone.EditPortalData(d =>
-                {
-                    d["contas"][2]["perfis"][0]["notificacoes"] = 8;
-                    d["contas"][2]["perfis"][1]["Inativo"] = 1;
-                });
-                phone.Send("menu");
-                phone.Tap("row:\n    Trocar de usuário");
-                phone.Tap("(Sim)");
-                var list = phone.WaitFor("Entrar com outro usuário");
-                Assert.Equal(1, Count(list, "Carla Dias"));
-                Assert.Contains("    8\n", list);
             }
         }
 

@@ -18,26 +18,30 @@ namespace TalvaNia.Tests
 {
     /// <summary>
     /// The program started as the README starts it (run.sh: the portal stand-in, then the phone on a
-    /// fresh data folder), on a copy of the portal's data file, driven by typed commands.
+    /// fresh data folder), on a copy of the portal's data file, driven by typed commands. A run given
+    /// an earlier run's folder opens the same phone on the same data file.
     /// </summary>
     sealed class PhoneRun : IDisposable
     {
         public static readonly string Root = FindRoot();
         readonly Process _process;
         readonly StringBuilder _output = new StringBuilder();
-        readonly bool _ownsData;
+        readonly bool _ownsFolder;
         int _mark;
 
+        public string Folder { get; }
         public string DataFolder { get; }
         public string PortalData { get; }
         public string PortalUrl { get; }
 
-        public PhoneRun(Action<JsonNode> editPortalData = null, string dataFolder = null)
+        public PhoneRun(Action<JsonNode> editPortalData = null, string folder = null)
         {
-            _ownsData = dataFolder == null;
-            DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("talvania-phone").FullName;
-            PortalData = Path.GetTempFileName();
-            File.Copy(Path.Combine(Root, "stubs", "Portal", "portal-data.json"), PortalData, true);
+            _ownsFolder = folder == null;
+            Folder = folder ?? Directory.CreateTempSubdirectory("talvania-phone").FullName;
+            DataFolder = Path.Combine(Folder, "phone");
+            PortalData = Path.Combine(Folder, "portal-data.json");
+            if (!File.Exists(PortalData))
+                File.Copy(Path.Combine(Root, "stubs", "Portal", "portal-data.json"), PortalData);
             if (editPortalData != null)
                 EditPortalData(editPortalData);
             var port = FreePort();
@@ -120,9 +124,8 @@ namespace TalvaNia.Tests
             _process.StandardInput.Close();
             if (!_process.WaitForExit(20000))
                 _process.Kill(true);
-            File.Delete(PortalData);
-            if (_ownsData)
-                Directory.Delete(DataFolder, true);
+            if (_ownsFolder)
+                Directory.Delete(Folder, true);
         }
 
         public static int FreePort()
