@@ -2,6 +2,7 @@ using TalvaNia.Helpers;
 using TalvaNia.Models;
 using TalvaNia.View;
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using XFComponents.Ext;
 
@@ -47,14 +48,16 @@ namespace TalvaNia
             if (MainPage.GetType() == typeof(MasterPageView))
             {
                 await MainPage.Navigation.PushModalAsync(new LoadAuthUser("Carregando..."));
-                CheckLogin();
+                await CheckLogin();
 
-                await MainPage.Navigation.PopModalAsync();
+                // A session that is gone has already put the account list in place of this page.
+                if (MainPage.GetType() == typeof(MasterPageView))
+                    await MainPage.Navigation.PopModalAsync();
             }
 
 		}
 
-        private async void CheckLogin()
+        private async Task CheckLogin()
         {
             await _popupManager.LoadingPopup("Validando login...");
             var retorno = await HttpClientHelper.ValidarSessionCheckLogin();

@@ -91,6 +91,8 @@ namespace TalvaNia.Tests
             _app.OnMainThread(() => { new LoginServices().AutoLogin(); return 0; });
             _app.Until(() => Application.Current.MainPage is MasterPageView);
             Assert.Equal(1, await HttpClientHelper.ValidarSession());
+            // The check waits for the portal without holding the main thread.
+            Assert.False(_app.OnMainThread(() => HttpClientHelper.ValidarSession().IsCompleted));
 
             _app.OnMainThread(() => { new LoginServices().Sair(); return 0; });
             _app.Until(() => Application.Current.MainPage is Login);

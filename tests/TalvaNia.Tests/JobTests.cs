@@ -219,6 +219,16 @@ namespace TalvaNia.Tests
                 phone.Send("open");
                 phone.WaitFor("Validando login...");
                 phone.WaitFor("Entrar com outro usuário");
+
+                // Without the portal the check can't tell, and the main screen stays.
+                phone.Tap("row:");
+                phone.WaitFor("== Zaltetix ==");
+                phone.Send("home");
+                phone.WaitFor("(home screen)");
+                phone.StopPortal();
+                phone.Send("open");
+                phone.WaitFor("Validando login...");
+                phone.WaitFor("== Zaltetix ==");
             }
         }
 

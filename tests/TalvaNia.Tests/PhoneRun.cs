@@ -153,6 +153,16 @@ namespace TalvaNia.Tests
         }
 
         /// <summary>
+        /// Stops the portal stand-in, as when the phone can't reach the portal.
+        /// </summary>
+        public void StopPortal()
+        {
+            var portal = Process.GetProcessesByName("dotnet").Single(p => File.ReadAllText($"/proc/{p.Id}/cmdline").Contains("--urls\0" + PortalUrl.TrimEnd('/') + "\0"));
+            portal.Kill();
+            portal.WaitForExit();
+        }
+
+        /// <summary>
         /// A value the app keeps in its settings file.
         /// </summary>
         public string Setting(string key)

@@ -25,16 +25,17 @@ namespace TalvaNia.Helpers
 
         /// <summary>
         /// Sends the current "webSession" cookie value as the parameter. Before any call has stored
-        /// cookies, that value is the empty string.
+        /// cookies, that value is the empty string. A failed call gives null, not the 0 of a closed
+        /// session.
         /// </summary>
-        public static async Task<int> ValidarSession()
+        public static async Task<int?> ValidarSession()
         {
-            return await GetDataAsync<int>("login", "AutenticarSession", GetCookie("webSession"));
+            return await GetDataAsync<int?>("login", "AutenticarSession", GetCookie("webSession"));
         }
 
-        public static async Task<int> ValidarSessionCheckLogin()
+        public static async Task<int?> ValidarSessionCheckLogin()
         {
-            return await GetDataAsync<int>("login", "AutenticarSessionCheckLogin", GetCookie("webSession"));
+            return await GetDataAsync<int?>("login", "AutenticarSessionCheckLogin", GetCookie("webSession"));
         }
 
         /// <summary>
@@ -42,12 +43,10 @@ namespace TalvaNia.Helpers
         /// </summary>
         public static async Task<T> GetDataAsync<T>(string page, string funcao, object data = null)
         {
-            // Runs the request on a separate task and blocks on it. The returned task has already
-            // completed, and the calling thread waits for the whole request.
+            // Runs the request on a separate task; the calling thread is free until it completes.
             Task<T> t = new Task<T>(() => GetData<T>(page, funcao, data));
             t.Start();
-            t.Wait();
-            return t.Result;
+            return await t;
         }
 
         /// <summary>
