@@ -81,6 +81,15 @@ namespace TalvaNia.Tests
                 phone.WaitFor("== Zaltetix ==");
                 var ana = Assert.Single(Saved(phone));
                 Assert.Equal(("1001", "aluno", "ana@escola.example", "ana123"), (ana.Codigo, ana.Tipo, ana.Usuario, ana.Senha));
+
+                // Without the portal the sign-in says that it failed.
+                phone.Send("menu");
+                phone.Tap("row:\n    Trocar de usuário");
+                phone.Tap("(Sim)");
+                phone.WaitFor("Entrar com outro usuário");
+                phone.StopPortal();
+                phone.SignIn("ana@escola.example", "ana123");
+                phone.WaitFor("Não foi possível fazer o login. Tente novamente.");
             }
         }
 

@@ -126,6 +126,7 @@ namespace TalvaNia.Services
             }
             catch (Exception e)
             {
+                ErrorHelper.ErrorDg(new ErrorModel() { Texto = "Não foi possível fazer o login. Tente novamente." });
             }
         }
     }
