@@ -165,10 +165,10 @@ namespace TalvaNia.Tests
                 phone.Tap("row:\n    Frequência");
                 Assert.Contains("web: " + phone.PortalUrl + "zaltetix/?app=1#/frequencia", phone.WaitFor("== Zaltetix =="));
                 phone.Send("menu");
-                phone.Tap("row:\n    Sair");
+                phone.Tap("row:\n    Trocar de usuário");
                 phone.Tap("(Não)");
                 phone.WaitFor("== Menu ==");
-                phone.Tap("row:\n    Sair");
+                phone.Tap("row:\n    Trocar de usuário");
                 phone.Tap("(Sim)");
 
                 phone.SignIn("bruno@escola.example", "bruno123");
@@ -179,6 +179,12 @@ namespace TalvaNia.Tests
                 Assert.Contains("Lançar Notas", menu);
                 Assert.DoesNotContain("Turmas", menu);
                 Assert.DoesNotContain("Fale Conosco", menu);
+
+                // Sair asks its own question, then opens Login.
+                phone.Tap("row:\n    Sair");
+                phone.WaitFor("Você tem certeza que deseja sair?");
+                phone.Tap("(Sim)");
+                phone.WaitFor("(seu@exemplo.com)");
             }
         }
 

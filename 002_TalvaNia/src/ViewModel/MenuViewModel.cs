@@ -86,7 +86,7 @@ namespace TalvaNia.ViewModel
             menus.Add(new MenuModel()
             {
                 Nome = "Sair",
-                ActionCommand = TrocarDeUsuarioAsync
+                ActionCommand = SairAsync
             });
             ConvertMenuModel(menus);
         }
