@@ -208,8 +208,14 @@ namespace TalvaNia.Tests
                 phone.Send("link https://player.vimeo.com/video/7");
                 phone.WaitFor("web: https://player.vimeo.com/video/7");
                 phone.Send("link https://escola.flexnuvem.com/carregandoPerfilInicio");
-                phone.WaitFor("app/carregando.asp?app=1&token=");
+                var token = Regex.Match(phone.WaitFor("app/carregando.asp?app=1&token="), @"token=(\w+)").Groups[1].Value;
+                // The page's logout link, also after the portal has ended the session.
+                phone.Portal("login", "SairApp", null, token);
                 phone.Send("link https://escola.flexnuvem.com/logout?sair=1");
+                // The user's details and the menu each get the portal's error.
+                phone.WaitFor("Sessão expirada");
+                phone.Tap("(Ok)");
+                phone.Tap("(Ok)");
                 phone.WaitFor("Entrar com outro usuário");
             }
         }

@@ -42,7 +42,7 @@ namespace TalvaNia.ViewModel
                     m.ActionCommand();
                 }
             });
-            menus = HttpClientHelper.GetData<ObservableCollection<MenuModel>>("menu", "Menu", null);
+            menus = HttpClientHelper.GetData<ObservableCollection<MenuModel>>("menu", "Menu", null) ?? menus;
             menus.Insert(0, new MenuModel()
             {
                 Nome = "Inicio",
@@ -54,7 +54,7 @@ namespace TalvaNia.ViewModel
                 ActionCommand = () => NavigationHelper.NavigationWebPage("perfil")
             });
 
-            if (this.Usuario.tipoUser == "aluno")
+            if (this.Usuario?.tipoUser == "aluno")
             {              
                 menus.Add(new MenuModel()
                 {
