@@ -1,5 +1,6 @@
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
+using Xamarin.Essentials;
 
 namespace TalvaNia
 {
@@ -42,10 +43,13 @@ namespace TalvaNia
             set { AppSettings.AddOrUpdateValue(UsuarioKey, value); }
         }
 
+        /// <summary>
+        /// The password is kept in the device's secure storage, not with the plain settings.
+        /// </summary>
         public static string Senha
         {
-            get { return AppSettings.GetValueOrDefault(SenhaKey, SenhaDefault); }
-            set { AppSettings.AddOrUpdateValue(SenhaKey, value); }
+            get { return SecureStorage.GetAsync(SenhaKey).Result ?? SenhaDefault; }
+            set { SecureStorage.SetAsync(SenhaKey, value).Wait(); }
         }
 
         public static string NotificationId

@@ -88,6 +88,8 @@ namespace TalvaNia.Tests
         {
             SettingsKeys.Usuario = "ana@escola.example";
             SettingsKeys.Senha = "ana123";
+            // The password is kept out of the plain settings file.
+            Assert.DoesNotContain("ana123", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Settings.xml")));
             _app.OnMainThread(() => { new LoginServices().AutoLogin(); return 0; });
             _app.Until(() => Application.Current.MainPage is MasterPageView);
             Assert.Equal(1, await HttpClientHelper.ValidarSession());
