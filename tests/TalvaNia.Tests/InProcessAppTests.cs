@@ -112,8 +112,8 @@ namespace TalvaNia.Tests
         public void PdfViewerPicksTheViewerByExtension()
         {
             string Shown(string url) => _app.OnMainThread(() => (new PdfViewer(url).FindByName<Xamarin.Forms.WebView>("PdfwebView").Source as UrlWebViewSource)?.Url);
-            Assert.Equal("https://view.officeapps.live.com/op/view.aspx?src=https://x.flexnuvem.com/a.xlsx", Shown("https://x.flexnuvem.com/a.xlsx"));
-            Assert.Equal("https://docs.google.com/a/company.example/viewer?url=https://x.flexnuvem.com/a.txt", Shown("https://x.flexnuvem.com/a.txt"));
+            Assert.Equal("https://view.officeapps.live.com/op/view.aspx?src=https%3A%2F%2Fx.flexnuvem.com%2Fa.xlsx", Shown("https://x.flexnuvem.com/a.xlsx"));
+            Assert.Equal("https://docs.google.com/a/company.example/viewer?url=https%3A%2F%2Fx.flexnuvem.com%2Fa.txt", Shown("https://x.flexnuvem.com/a.txt"));
             Assert.Null(Shown("https://x.flexnuvem.com/a.pdf"));
         }
     }

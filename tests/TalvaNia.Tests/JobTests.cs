@@ -200,7 +200,7 @@ namespace TalvaNia.Tests
                 phone.Send("link https://escola.flexnuvem.com/aula.mp4");
                 phone.WaitFor("Browser: https://escola.flexnuvem.com/aula.mp4");
                 phone.Send("link https://escola.flexnuvem.com/plano.docx");
-                Assert.Contains("web: https://view.officeapps.live.com/op/view.aspx?src=https://escola.flexnuvem.com/plano.docx", phone.WaitFor("== Visualizador =="));
+                Assert.Contains("web: https://view.officeapps.live.com/op/view.aspx?src=https%3A%2F%2Fescola.flexnuvem.com%2Fplano.docx", phone.WaitFor("== Visualizador =="));
                 phone.Send("back");
                 phone.WaitFor("== Zaltetix ==");
                 phone.Send("link https://escola.flexnuvem.com/curso/instructure/1");

@@ -10,7 +10,7 @@ namespace TalvaNia.Renders
             BindableProperty.Create("TappedCommand", typeof(ICommand), typeof(object), null, BindingMode.OneWay);
 
         public static readonly BindableProperty TappedCommandParametersProperty =
-            BindableProperty.Create("TappedCommand", typeof(object), typeof(object), null, BindingMode.OneWay);
+            BindableProperty.Create("TappedCommandParameters", typeof(object), typeof(object), null, BindingMode.OneWay);
 
         public ICommand TappedCommand {
             get
@@ -35,7 +35,7 @@ namespace TalvaNia.Renders
         }
 
         void TapImage_Tapped(object sender, EventArgs e){
-            if (TappedCommand != null && TappedCommand.CanExecute(null)){
+            if (TappedCommand != null && TappedCommand.CanExecute(TappedCommandParameters)){
                 TappedCommand.Execute(TappedCommandParameters);
             }
         }

@@ -29,7 +29,7 @@ namespace TalvaNia.Renders
         void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((ListView)sender).SelectedItem = null;
-            if (ItemTappedCommand != null && ItemTappedCommand.CanExecute(null))
+            if (ItemTappedCommand != null && ItemTappedCommand.CanExecute(e.Item))
             {
                 ItemTappedCommand.Execute(e.Item);
             }

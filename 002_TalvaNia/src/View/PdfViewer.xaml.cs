@@ -19,7 +19,7 @@ namespace TalvaNia.View
 
             if (type == ".doc" || type == ".docx" || type == ".ppt" || type == ".pptx" || type == ".xls" || type == ".xlsx")
             {
-                PdfwebView.Source = "https://view.officeapps.live.com/op/view.aspx?src=" + url;
+                PdfwebView.Source = "https://view.officeapps.live.com/op/view.aspx?src=" + Uri.EscapeDataString(url);
             }
             else if (type == ".pdf")
             {
@@ -29,7 +29,7 @@ namespace TalvaNia.View
             }
             else
             {
-                PdfwebView.Source = "https://docs.google.com/a/company.example/viewer?url=" + url;
+                PdfwebView.Source = "https://docs.google.com/a/company.example/viewer?url=" + Uri.EscapeDataString(url);
             }
         }
         async Task AbrePDFAsync(string url)
