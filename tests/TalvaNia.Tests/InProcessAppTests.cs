@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
 using TalvaNia.Helpers;
+using TalvaNia.Models;
 using TalvaNia.Services;
 using TalvaNia.View;
 using Xamarin.Forms;
@@ -95,6 +96,7 @@ namespace TalvaNia.Tests
             Assert.Equal(1, await HttpClientHelper.ValidarSession());
             // The check waits for the portal without holding the main thread.
             Assert.False(_app.OnMainThread(() => HttpClientHelper.ValidarSession().IsCompleted));
+            Assert.False(_app.OnMainThread(() => HttpClientHelper.GetSimpleData<WsMessage>(new Uri(GlobalSettings.PortalUrl + "controleVersao.wso/ValidarVersao/JSON")).IsCompleted));
 
             _app.OnMainThread(() => { new LoginServices().Sair(); return 0; });
             _app.Until(() => Application.Current.MainPage is Login);

@@ -60,10 +60,10 @@ namespace TalvaNia.Helpers
                 var postContent = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
                 Task<HttpResponseMessage> httpResponse = Http.PostAsync(url, postContent);
-                httpResponse.Wait();
+                await httpResponse;
 
                 Task<string> responseMessage = httpResponse.Result.Content.ReadAsStringAsync();
-                responseMessage.Wait();
+                await responseMessage;
 
                 return JsonConvert.DeserializeObject<T>(responseMessage.Result);
             }
