@@ -19,8 +19,7 @@ namespace TalvaNia
 			StartDatabases();
 
 			/*TELA INICIAL*/
-			SelecionarUsuario selecionarUsuario = new SelecionarUsuario();
-			MainPage = selecionarUsuario;
+			MainPage = new SelecionarUsuario();
 
 			// POPUP DE CARREGAMENTO
 			_popupManager = DependencyService.Get<PopupManager>();
@@ -28,8 +27,7 @@ namespace TalvaNia
 
         void StartDatabases()
         {
-            var database1 = DatabaseHelper.GetConnection();
-            database1.CreateTable<UsuarioLoginModel>();
+            DatabaseHelper.GetConnection().CreateTable<UsuarioLoginModel>();
         }
 
         protected override void OnStart ()
@@ -63,8 +61,7 @@ namespace TalvaNia
             var retorno = await HttpClientHelper.ValidarSessionCheckLogin();
             if (retorno.Equals(0))
             {
-                SelecionarUsuario selecionarUsuario = new SelecionarUsuario();
-                MainPage = selecionarUsuario;
+                MainPage = new SelecionarUsuario();
             }
 
             _popupManager.ClosePopup();

@@ -39,7 +39,6 @@ namespace TalvaNia.Services
 
         private void LoadNotification()
         {
-            var pushParams = (Dictionary<string, string>)PushNotificationHelper.Parametros;
             ((TalvaNia.View.WebView)((NavigationPage)((MasterPageView)(Application.Current.MainPage)).Detail).CurrentPage).FindByName<Xamarin.Forms.WebView>("WebViewUi").Source = 
                 GlobalSettings.PortalUrl + "?app=1#/notificacoes";
             PushNotificationHelper.Parametros = null;
@@ -124,7 +123,7 @@ namespace TalvaNia.Services
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ErrorHelper.ErrorDg(new ErrorModel() { Texto = "Não foi possível fazer o login. Tente novamente." });
             }

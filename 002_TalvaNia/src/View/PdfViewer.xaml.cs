@@ -15,7 +15,7 @@ namespace TalvaNia.View
             InitializeComponent();
             // The extension includes the dot and is matched case-sensitively, so ".PDF" or a URL
             // ending in a query string falls through to the generic viewer.
-            string type = (Path.GetExtension(url));
+            string type = Path.GetExtension(url);
 
             if (type == ".doc" || type == ".docx" || type == ".ppt" || type == ".pptx" || type == ".xls" || type == ".xlsx")
             {

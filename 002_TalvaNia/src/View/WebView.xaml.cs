@@ -57,8 +57,7 @@ namespace TalvaNia.View
             {
                 if (e.Url.Contains("logout?"))
                 {
-                    var app = new MenuViewModel();
-                    app.TrocarDeUsuarioAsyncApp();
+                    new MenuViewModel().TrocarDeUsuarioAsyncApp();
                 }
                 else if (e.Url.Contains("carregandoPerfilInicio"))
                 {

@@ -100,16 +100,12 @@ namespace TalvaNia.ViewModel
             {
                 Menu.Clear();
             }
-            var lGroup = new MenuListViewModel();
-            lGroup.NomeGroup = "Menu";
             foreach (var m in model)
             {
                 if (m.Submenu != null)
                 {
                     if (m.Submenu.Count > 0)
                     {
-                        var newVal = new MenuListViewModel();
-                        newVal.NomeGroup = m.Nome;
                         foreach (var u in m.Submenu)
                         {
                             Menu.Add(u);
