@@ -25,11 +25,11 @@ namespace TalvaNia.Models
         public int app { get; set; }
 
         /// <summary>
-        /// Every request carries version 19 and app code 1 unless the caller overrides them.
+        /// Every request carries the app's version and app code 1 unless the caller overrides them.
         /// </summary>
         public HttpClientRequestModel()
         {
-            versao = 19;
+            versao = GlobalSettings.versao;
             app = 1;
         }
     }

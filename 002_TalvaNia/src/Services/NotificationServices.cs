@@ -34,7 +34,7 @@ namespace TalvaNia.Services
                 }
                 else
                 {
-                    iconeNotification += $"_{10}";
+                    iconeNotification += "_10";
                 }
             }
             iconeNotification += ".png";
