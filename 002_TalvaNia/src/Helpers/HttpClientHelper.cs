@@ -59,15 +59,13 @@ namespace TalvaNia.Helpers
                 // A null data argument is serialized as the JSON literal null.
                 var postContent = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
-                Task<HttpResponseMessage> httpResponse = Http.PostAsync(url, postContent);
-                await httpResponse;
+                HttpResponseMessage httpResponse = await Http.PostAsync(url, postContent);
 
-                Task<string> responseMessage = httpResponse.Result.Content.ReadAsStringAsync();
-                await responseMessage;
+                string responseMessage = await httpResponse.Content.ReadAsStringAsync();
 
-                return JsonConvert.DeserializeObject<T>(responseMessage.Result);
+                return JsonConvert.DeserializeObject<T>(responseMessage);
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 
@@ -126,11 +124,9 @@ namespace TalvaNia.Helpers
 
                 T resultado;
 
-                string xmlResultado = responseMessage.Result;
+                string jsonResultado = responseMessage.Result;
 
-                HttpClientResponseModel model = new HttpClientResponseModel();
-
-                model = JsonConvert.DeserializeObject<HttpClientResponseModel>(xmlResultado);
+                HttpClientResponseModel model = JsonConvert.DeserializeObject<HttpClientResponseModel>(jsonResultado);
 
                 // The payload arrives as a JSON string inside the envelope and is deserialized
                 // separately into T.
@@ -144,7 +140,7 @@ namespace TalvaNia.Helpers
                 }
                 return resultado;
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 

@@ -37,18 +37,18 @@ namespace TalvaNia.Droid
         void SendNotification(RemoteMessage message)
         {
             String title, body;
-            var notitification = message.GetNotification();
+            var notification = message.GetNotification();
             // Data-only messages carry no notification part, so title and body must come from the
             // data keys; a missing key throws.
-            if (notitification == null)
+            if (notification == null)
             {
                 title = message.Data["title"];
                 body = message.Data["body"];
             }
             else
             {
-                title = notitification.Title;
-                body = notitification.Body;
+                title = notification.Title;
+                body = notification.Body;
             }
 
             var intent = new Intent(this, typeof(MainActivity));
