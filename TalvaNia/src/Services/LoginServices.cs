@@ -88,12 +88,12 @@ namespace TalvaNia.Services
             try
             {
                 login.Token = PushNotificationHelper.GetToken();
-                var request = HttpClientHelper.GetData<UsuarioLoginModel>("login", "logarApp", login);
-                if (!String.IsNullOrWhiteSpace(request.Nome))
+                var usuarioLogado = HttpClientHelper.GetData<UsuarioLoginModel>("login", "logarApp", login);
+                if (!String.IsNullOrWhiteSpace(usuarioLogado.Nome))
                 {
-                    if (request.CpfMulti != "" && request.QtdePerfis > 0 && login.Mat == 0)
+                    if (usuarioLogado.CpfMulti != "" && usuarioLogado.QtdePerfis > 0 && login.Mat == 0)
                     {
-                        var responseData = HttpClientHelper.GetData<List<UsuarioLoginModel>>("login", "retornaPerfisMulti", request.CpfMulti);
+                        var responseData = HttpClientHelper.GetData<List<UsuarioLoginModel>>("login", "retornaPerfisMulti", usuarioLogado.CpfMulti);
                         for (var x = 0; x < responseData.Count; x++)
                         {
                             responseData[x].Usuario = login.Usuario;
@@ -108,9 +108,9 @@ namespace TalvaNia.Services
                     }
                     else
                     {
-                        request.Usuario = login.Usuario;
-                        request.Senha = login.Senha;
-                        LoginSucess(request);
+                        usuarioLogado.Usuario = login.Usuario;
+                        usuarioLogado.Senha = login.Senha;
+                        LoginSucess(usuarioLogado);
                         var page = new TalvaNia.View.MasterPageView();
                         Device.BeginInvokeOnMainThread(() =>
                         {

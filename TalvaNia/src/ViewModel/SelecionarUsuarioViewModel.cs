@@ -86,8 +86,8 @@ namespace TalvaNia.ViewModel
         {
             IsLogando = true;
             new Task(() => {
-                var login = new LoginServices();
-                login.Logar(new LoginModel(){
+                var service = new LoginServices();
+                service.Logar(new LoginModel(){
                     Usuario = ((UsuarioLoginModel)usuario).Usuario,
                     Senha = ((UsuarioLoginModel)usuario).Senha,
                     Mat = ((UsuarioLoginModel)usuario).mat
